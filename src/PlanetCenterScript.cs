@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class PlanetCenterScript : MonoBehaviour
+{
+    public GameObject m_model;
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+using SecPlayerPrefs;
+
+public class SaveData : ScriptableObject {
+
+    public void SetVersion()
+    {
+        // Saves the running build's version under "AppVersion".
+        SecurePlayerPrefs.SetString("AppVersion", Application.version);
+    }
+
+    public void SetAlreadyRatedTrue()
+    {
+    }
+
+    public void DeleteRatedHistory()
+    {
+        SecurePlayerPrefs.DeleteKey("AlreadyRated");
+    }
+
+
+}
