@@ -104,7 +104,7 @@ public class ChallengeManager : MonoBehaviour
     {
         if (currentChallenge.state == ChallengeState.Active || currentChallenge.state == ChallengeState.Shown)
         {
-            if (currentChallenge.challengeType == ChallengeType.PointsInOneSession)
+            if (currentChallenge.challengeType == ChallengeType.PointsInSession)
                 ChallengeText.text = "Get at least X points in one session".Replace("X", currentChallenge.condition.ToString());
             else if (currentChallenge.challengeType == ChallengeType.PlanetsInAGame)
                 ChallengeText.text = "Pass through X planets in a game".Replace("X", currentChallenge.condition.ToString());
@@ -185,10 +185,10 @@ public class ChallengeManager : MonoBehaviour
 
     private bool TimeToActivateNewChallenge()
     {
-        // Dates are yyMMddHHmm numbers, so 2400 is a difference in the digit places for day and
-        // hour; 2400 is exactly one day, and a gap past midnight at the turn of a month or year is
+        // Dates are yyMMddHH numbers, so 24 is a difference in the digit places for day and
+        // hour; 24 is exactly one day, and a gap past midnight at the turn of a month or year is
         // not a plain day count.
-        if ((GetDateParamsForNow() - GetDateParamsFromPlayerPrefs("ChallengeCompletionDate")) > 2400)
+        if ((GetDateParamsForNow() - GetDateParamsFromPlayerPrefs("ChallengeCompletionDate")) > 24)
         {
             return true;
         }
@@ -199,8 +199,8 @@ public class ChallengeManager : MonoBehaviour
 
     public int GetDateParamsForNow()
     {
-        // Ten digits up to 99 years stay below int.MaxValue, so the conversion fits.
-        return Convert.ToInt32(DateTime.Now.ToString("yyMMddHHmm"));
+        // Eight digits stay below int.MaxValue for any two-digit year, so the conversion fits.
+        return Convert.ToInt32(DateTime.Now.ToString("yyMMddHH"));
     }
 
     private int GetDateParamsFromPlayerPrefs(string key)

@@ -143,7 +143,6 @@ public class EventManager : MonoBehaviour {
         PermanentUI.Instance.OnGameStarted();
         SelectionScript.Instance.OnGameStarted();
 
-        GameInstance.GamesInSession++;
         //Called everytime game starts
         SettingsTool.UpdateGamesToday();
         SettingsTool.UpdateTotalGamesPlayed();

@@ -136,10 +136,9 @@ public class GameUI : MonoBehaviour {
 
     public void OnScoreChanged(int _gain = 0, GainType _type = GainType.PLANET)
     {
-        // The floating text always gets GainType.PLANET whatever _type is, so the ±75 px COMBO and
-        // BONUS offsets in ShowPointsText are never reached from here. Only the icon logic sees
-        // the real type.
-        ShowPointsText(_gain, GainType.PLANET);
+        // The floating text and the icon logic both get the real type, so COMBO and BONUS texts
+        // take their ±75 px offsets in ShowPointsText.
+        ShowPointsText(_gain, _type);
         AccountForCombosIfApplicable(_type);
     }
 

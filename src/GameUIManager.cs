@@ -216,7 +216,7 @@ public class GameUIManager : MonoBehaviour {
             }
             else if (currentChallenge.challengeType == ChallengeType.CombosInAGame)
             {
-                if (GameInstance.BestCombo >= currentChallenge.condition)
+                if (GameInstance.BestComboInSession >= currentChallenge.condition)
                 {
                     CompensateAndSendChallengeSuccessful();
                 }
@@ -259,9 +259,9 @@ public class GameUIManager : MonoBehaviour {
 
         Debug.Log("Challenge Successful: " + currentChallenge.id);
 
-        // Sends the local time as a yyMMddHHmm number. For a time of 14:05 on a given day this
-        // gives a 10-digit value that still fits in an int for two-digit years up to 21.
-        UseUnityAnalytics.Instance.SendChallengeSuccessfulEvents(currentChallenge.id, Convert.ToInt32(DateTime.Now.ToString("yyMMddHHmm")));
+        // Sends the local time as a yyMMddHH number. For 14:05 on a given day this gives an
+        // 8-digit value that fits in an int for any two-digit year.
+        UseUnityAnalytics.Instance.SendChallengeSuccessfulEvents(currentChallenge.id, Convert.ToInt32(DateTime.Now.ToString("yyMMddHH")));
     }
 
     private void UpdateAndSaveInitialSpeed()

@@ -140,6 +140,13 @@ public class PlayerMoveScript : MonoBehaviour {
                 // The covered angle only counts in GameState.GAME, so spinning outside play does
                 // not affect the combo.
                 m_currentCoveredAngle += delta;
+
+                // Past m_warningAngle the planet warns each frame; at m_descendAngle the player
+                // drops an orbit.
+                if (m_descentOn && Mathf.Abs(m_currentCoveredAngle) >= m_descendAngle)
+                    OnGoDown();
+                else if (m_descentOn && Mathf.Abs(m_currentCoveredAngle) > m_warningAngle)
+                    m_currentPlanet.GetComponent<PlanetScript>().OnWarning();
             }
         }
 
@@ -291,29 +298,12 @@ public class PlayerMoveScript : MonoBehaviour {
         {
             for (int i = initIndex; i < finalIndex; i++)
             {
-                Vector3 pos1 = m_currentPlanet.transform.position;
-                Vector3 pos2 = m_transform.position;
-                Vector3 pos3 = PlanetManager.Instance.m_planets[i].transform.position;
+                Vector3 pos1 = new Vector3();
+                Vector3 pos2 = new Vector3();
+                Vector3 pos3 = new Vector3();
+                Vector3 pos4 = new Vector3();
 
-                Vector3 pos4;
-
-                //on calcule le projeté du centre de la sphere i sur la droite du vecteur direction
-                float a1 = (pos1[2] - pos2[2]) / (pos1[0] - pos2[0]);
-                // The flight line passes through the player at right angles to the
-                // planet-to-player radius, with slope a2. pos4 is where the line through planet
-                // i's center with slope a1 meets it, which is the flight's closest point to that
-                // center.
-                float a2 = -1f / a1;
-
-                float b1 = pos2[2] + (pos2[0] / a1);
-
-                float a3 = a1;
-                float b3 = pos3[2] - a3 * pos3[0];
-
-                float x = (b3 - b1) / (a2 - a3);
-                float z = (a3) * (b3 - b1) / (a2 - a3) + b3;
-
-                pos4 = new Vector3(x, 0, z);
+                ComputePoints(ref pos1, ref pos3, ref pos2, ref pos4, PlanetManager.Instance.m_planets[i]);
 
                 StartCoroutine(RoutineDisplay(pos1, pos3, pos2, pos4));
 
@@ -381,6 +371,34 @@ public class PlayerMoveScript : MonoBehaviour {
 			ComputeJumpPosUpwards(initIndex, finalIndex);
         }
 
+    }
+
+    /// <summary>
+    /// Gives the current planet's centre (a), _planet's centre (b), the player (x) and the
+    /// projection of b on the flight line (y).
+    /// </summary>
+    public void ComputePoints(ref Vector3 _a, ref Vector3 _b, ref Vector3 _x, ref Vector3 _y, GameObject _planet)
+    {
+        _a = m_currentPlanet.transform.position;
+        _b = _planet.transform.position;
+        _x = m_transform.position;
+
+        //on calcule le projeté du centre de la sphere i sur la droite du vecteur direction
+        float a1 = (_a[2] - _x[2]) / (_a[0] - _x[0]);
+        // The flight line passes through the player at right angles to the planet-to-player
+        // radius, with slope a2. y is where the line through _planet's center with slope a1
+        // meets it, which is the flight's closest point to that center.
+        float a2 = -1f / a1;
+
+        float b1 = _x[2] + (_x[0] / a1);
+
+        float a3 = a1;
+        float b3 = _b[2] - a3 * _b[0];
+
+        float x = (b3 - b1) / (a2 - a3);
+        float z = (a3) * (b3 - b1) / (a2 - a3) + b3;
+
+        _y = new Vector3(x, 0, z);
     }
 
 	void ComputeTutoUpwardSuccess(Vector3 _pos1, Vector3 _pos2)

@@ -11,6 +11,7 @@ public class SaveData : ScriptableObject {
 
     public void SetAlreadyRatedTrue()
     {
+        SecurePlayerPrefs.SetBool("AlreadyRated", true);
     }
 
     public void DeleteRatedHistory()

@@ -127,7 +127,7 @@ public class TutoManager : MonoBehaviour
         float lineScale = 1;
 
         // Is player in the correct orientation
-        if(pm.m_state == PlayerState.TRACKING)
+        if(pm.m_state == PlayerState.SPINNING)
         {
             for (int i = startIndex; i < endIndex; i++)
             {
