@@ -130,13 +130,11 @@ public static class Program
             GameObject g = child.gameObject;
             if (!g.activeInHierarchy)
                 continue;
-            string line = g.name;
-            if (g.GetComponent<Text>() is Text text && g.GetComponent<Button>() == null)
-                line += ": " + text.text.Replace(Environment.NewLine, " ");
-            if (g.GetComponent<Button>() != null)
-                line = "[" + g.name + "]";
-            sb.Append(indent).Append(line).Append('\n');
-            if (g.GetComponent<Button>() == null)
+            bool button = g.GetComponent<Button>() != null;
+            Text text = button ? g.transform.GetChild(0).GetComponent<Text>() : g.GetComponent<Text>();
+            string line = text == null ? g.name : g.name + ": " + text.text.Replace(Environment.NewLine, " ");
+            sb.Append(indent).Append(button ? "[" + line + "]" : line).Append('\n');
+            if (!button)
                 sb.Append(Look(g, indent + "  "));
         }
         return sb.ToString();
