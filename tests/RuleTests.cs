@@ -213,6 +213,24 @@ public class RuleTests : GameTest
     }
 
     [Fact]
+    public void GameUIManager_ComboChallengeJudgedOnThisGamesCombo()
+    {
+        // An old best combo of 10 does not complete "Do a x3 combo in a game" without a combo now.
+        Start(1, () => { SecurePlayerPrefs.SetInt("ChallengeToComplete", 2); SecurePlayerPrefs.SetInt("BestCombo", 10); });
+        for (int game = 1; game <= 3; game++)
+        {
+            DieHeading(260, 280);
+            Tap();
+            Host.Run(0.5f);
+        }
+        Assert.Equal(10, GameInstance.BestCombo);
+        Assert.Equal(0, GameInstance.TotalMoney);
+        Assert.Equal(2, SavedInt("ChallengeToComplete"));
+        Assert.Equal(ChallengeState.Shown, GameManager.Instance.GetComponent<ChallengeManager>().currentChallenge.state);
+        Assert.Empty(Host.exceptions);
+    }
+
+    [Fact]
     public void GameUIManager_NextGameSpeedBoundsSaved()
     {
         // Fewer than 5 planets: 0.05 slower, not below 0.6.
