@@ -34,8 +34,6 @@ namespace UnityEngine
         public Color GetColor(string property) => m_colors.TryGetValue(property, out Color c) ? c : default;
 
         public void SetFloat(string property, float value) => m_floats[property] = value;
-
-        public float GetFloat(string property) => m_floats.TryGetValue(property, out float f) ? f : 0f;
     }
 
     /// <summary>
@@ -118,8 +116,7 @@ namespace UnityEngine
     public class Sprite : Object
     {
         public Texture2D texture { get; private set; }
-        public Rect rect { get; private set; }
 
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture, rect = rect };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
     }
 }

@@ -34,14 +34,7 @@ namespace UnityEngine
         /// <summary>
         /// A live copy of a whole hierarchy, named NAME(Clone); see Host.Copy.
         /// </summary>
-        public static T Instantiate<T>(T original) where T : Object => (T)Instantiate((Object)original);
-
-        public static Object Instantiate(Object original)
-        {
-            if (original is Component c)
-                return Host.Copy(c.gameObject).components[c.gameObject.components.IndexOf(c)];
-            return Host.Copy((GameObject)original);
-        }
+        public static T Instantiate<T>(T original) where T : Object => (T)(Object)Host.Copy(original as GameObject);
 
         /// <summary>
         /// The object goes at the end of the frame.
@@ -60,8 +53,6 @@ namespace UnityEngine
         public int layer;
 
         public Transform transform { get; internal set; }
-
-        public GameObject() : this("New Game Object") { }
 
         public GameObject(string name)
         {

@@ -69,7 +69,7 @@ namespace UnityEngine
 
     public enum KeyCode
     {
-        None, Space, Q, S
+        Space, Q, S
     }
 
     public static class Input

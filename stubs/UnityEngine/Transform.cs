@@ -14,9 +14,7 @@ namespace UnityEngine
         internal Vector3 m_localEuler;
         internal Vector3 m_localScale = Vector3.one;
 
-        public Transform parent { get => m_parent; set => SetParent(value); }
-
-        public int childCount => children.Count;
+        public Transform parent => m_parent;
 
         public Transform GetChild(int index) => children[index];
 
@@ -51,9 +49,9 @@ namespace UnityEngine
 
         internal Mat3 WorldRotation => m_parent == null ? Mat3.Euler(m_localEuler) : m_parent.WorldRotation * Mat3.Euler(m_localEuler);
 
-        public Vector3 TransformPoint(Vector3 p) => position + WorldRotation.Apply(Mat3.Scale(lossyScale, p));
+        internal Vector3 TransformPoint(Vector3 p) => position + WorldRotation.Apply(Mat3.Scale(lossyScale, p));
 
-        public Vector3 InverseTransformPoint(Vector3 p)
+        internal Vector3 InverseTransformPoint(Vector3 p)
         {
             Vector3 local = WorldRotation.Transposed.Apply(p - position);
             Vector3 s = lossyScale;
