@@ -10,7 +10,6 @@ using TalroDor;
 
 public sealed class GameScene
 {
-    public GameObject Root;
     public GameObject Canvas;
 
     /// <summary>
@@ -83,7 +82,7 @@ public sealed class GameScene
     public static GameScene Build()
     {
         GameScene scene = new GameScene();
-        GameObject root = scene.Root = new GameObject("Scene");
+        GameObject root = new GameObject("Scene");
         root.SetActive(false);
         GameObject prefabs = Node("Prefabs", root, false);
 

@@ -53,9 +53,7 @@ namespace UnityEngine
 
         internal Vector3 InverseTransformPoint(Vector3 p)
         {
-            Vector3 local = WorldRotation.Transposed.Apply(p - position);
-            Vector3 s = lossyScale;
-            return new Vector3(s.x == 0 ? 0 : local.x / s.x, s.y == 0 ? 0 : local.y / s.y, s.z == 0 ? 0 : local.z / s.z);
+            return Mat3.Divide(WorldRotation.Transposed.Apply(p - position), lossyScale);
         }
 
         /// <summary>
@@ -83,8 +81,7 @@ namespace UnityEngine
             newParent?.children.Add(this);
             position = pos;
             eulerAngles = euler;
-            Vector3 ps = newParent == null ? Vector3.one : newParent.lossyScale;
-            m_localScale = new Vector3(ps.x == 0 ? 0 : scale.x / ps.x, ps.y == 0 ? 0 : scale.y / ps.y, ps.z == 0 ? 0 : scale.z / ps.z);
+            m_localScale = Mat3.Divide(scale, newParent == null ? Vector3.one : newParent.lossyScale);
             if (!wasActive && gameObject.activeInHierarchy)
                 Host.Activate(gameObject);
         }
@@ -181,6 +178,11 @@ namespace UnityEngine
         }
 
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
+
+        /// <summary>
+        /// Component by component; a zero scale gives 0.
+        /// </summary>
+        public static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
 
         public Mat3 Transposed
         {
