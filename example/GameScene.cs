@@ -334,7 +334,6 @@ public sealed class GameScene
         gameOver.m_scoreText = Label("Text-Score", gameOverPanel);
         gameOver.m_bestScoreText = Label("Text-BestScore", gameOverPanel);
         gameOver.m_bestComboText = Label("Text-BestCombo", gameOverPanel);
-        gameOver.m_planetsText = Label("Text-Planets", gameOverPanel);
         gameOver.m_coinsText = Label("Text-Coins", gameOverPanel);
         ui.m_ReviveButton = scene.Button("revive", "Button-Revive", gameOverPanel, "REVIVE (VIDEO)", () => gameOver.OnReviveButtonClicked());
         scene.Button("coins", "Button-CoinsVideo", gameOverPanel, "+100 COINS (VIDEO)", () => gameOver.OnCoinsVideoButtonClicked());

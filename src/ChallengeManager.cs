@@ -185,9 +185,8 @@ public class ChallengeManager : MonoBehaviour
 
     private bool TimeToActivateNewChallenge()
     {
-        // Dates are yyMMddHH numbers, so 24 is a difference in the digit places for day and
-        // hour; 24 is exactly one day, and a gap past midnight at the turn of a month or year is
-        // not a plain day count.
+        // Dates are yyMMddHH numbers, in which a day is 100 and an hour 1: a gap within one
+        // calendar day is at most 23, and any later calendar day gives more than 24.
         if ((GetDateParamsForNow() - GetDateParamsFromPlayerPrefs("ChallengeCompletionDate")) > 24)
         {
             return true;

@@ -11,7 +11,6 @@ public class GameOverUI : MonoBehaviour
     public Text m_scoreText;
     public Text m_bestScoreText;
     public Text m_bestComboText;
-    public Text m_planetsText;
     public Text m_coinsText;
 
     #region Unity methods
@@ -38,7 +37,6 @@ public class GameOverUI : MonoBehaviour
         m_scoreText.text = "SCORE " + GameInstance.Score;
         m_bestScoreText.text = "BEST SCORE " + GameInstance.BestScore;
         m_bestComboText.text = "BEST COMBO " + GameInstance.BestCombo;
-        m_planetsText.text = "PLANETS " + GameInstance.planets;
         m_coinsText.text = "COINS " + GameInstance.TotalMoney;
     }
     #endregion

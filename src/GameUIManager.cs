@@ -259,8 +259,8 @@ public class GameUIManager : MonoBehaviour {
 
         Debug.Log("Challenge Successful: " + currentChallenge.id);
 
-        // Sends the local time as a yyMMddHH number. For 14:05 on a given day this gives an
-        // 8-digit value that fits in an int for any two-digit year.
+        // Sends the local time as a yyMMddHH number: 2 pm on 13 December 2026 gives 26121314, 8
+        // digits that fit in an int for any two-digit year.
         UseUnityAnalytics.Instance.SendChallengeSuccessfulEvents(currentChallenge.id, Convert.ToInt32(DateTime.Now.ToString("yyMMddHH")));
     }
 

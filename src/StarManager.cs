@@ -37,14 +37,17 @@ public class StarManager : MonoBehaviour
     }
 
     /// <summary>
-    /// The playable area depends on the camera, so the stars wait until the camera is ready.
+    /// The playable area depends on the camera, so the stars wait until the camera is ready and
+    /// the player is back on its first planet: they fill the area of the camera set back by the
+    /// player (CameraManager.ResetCam), not that of the camera still at the last run.
     /// </summary>
     IEnumerator RoutineCreateStars()
     {
-        yield return new WaitUntil(() => CameraManager.Instance.m_ready);
+        yield return new WaitUntil(() => CameraManager.Instance.m_ready && PlayerManager.Instance != null
+            && PlayerManager.Instance.m_state != PlayerState.DEAD && PlayerManager.Instance.GetComponent<PlayerMoveScript>().m_currentPlanet != null);
 
         float width = CameraManager.Instance.m_playableWidth;
-        float areaStart = GetAreaStart();
+        float areaStart = PlayerManager.Instance.transform.position.z + CameraManager.Instance.m_zOffsetWithPlayer + CameraManager.Instance.m_zOffset;
 
         for (int i = 0; i < m_starCount; i++)
         {

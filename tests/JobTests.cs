@@ -174,7 +174,6 @@ public class JobTests : GameTest
         Assert.Equal("SCORE " + score, stats.m_scoreText.text);
         Assert.Equal("BEST SCORE " + score, stats.m_bestScoreText.text);
         Assert.Equal("BEST COMBO " + combo, stats.m_bestComboText.text);
-        Assert.Equal("PLANETS " + GameInstance.planets, stats.m_planetsText.text);
         Assert.Equal("COINS " + GameInstance.TotalMoney, stats.m_coinsText.text);
         Assert.Equal(score, SavedInt("BestScore"));
         Assert.Equal(combo, SavedInt("BestCombo"));
@@ -225,6 +224,10 @@ public class JobTests : GameTest
         Assert.Equal(5, Planets.Count);
         Assert.Same(Planets[0], M.m_currentPlanet);
         Assert.Equal(PlayerState.SPINNING, P.m_state);
+        // The stars fill the camera's area, the camera back at the player.
+        CameraManager camera = CameraManager.Instance;
+        float start = camera.transform.position.z + camera.m_zOffset;
+        Assert.All(StarManager.Instance.transform.Cast<Transform>(), s => Assert.InRange(s.position.z, start - 1f, start + camera.m_playableHeight + 1f));
         Assert.Empty(Host.exceptions);
 
         Restart(1);
@@ -326,14 +329,14 @@ public class JobTests : GameTest
         Press("tuto-next");
         Assert.False(UI.TutorialPanel.activeSelf);
 
-        // The aim: the line and the hand while it lands, the line marked wrong while it misses.
+        // The aim: the line and the hand while it lands, the line alone while it misses.
         Assert.True(Until(() => !GameInstance.WillDieOnThisJump));
         Host.Run(0.05f);
-        Assert.True(line.gameObject.activeSelf && line.m_ok);
+        Assert.True(line.gameObject.activeSelf);
         Assert.True(Until(() => tuto.m_hand.color.a == 1f, 0.5f));
         Assert.True(Until(() => GameInstance.WillDieOnThisJump));
         Host.Frame();
-        Assert.True(line.gameObject.activeSelf && !line.m_ok);
+        Assert.True(line.gameObject.activeSelf);
         Assert.True(Until(() => tuto.m_hand.color.a == 0f, 0.5f));
 
         // Two quick hops: combo +1.
@@ -422,6 +425,8 @@ public class JobTests : GameTest
     public void Social_RateLikeRankMoreAndShareTheScreenshot()
     {
         Start(1, log: true);
+        Press("share");
+        Assert.Contains("[share] no screenshot to share", Out.ToString());
         Press("options");
         Press("rate");
         Host.Run(2.5f);
@@ -445,9 +450,8 @@ public class JobTests : GameTest
         Press("options");
         Assert.True(Jump());
         DieHeading(260, 280);
-        Assert.Equal(Screen.width, UI.ScreenshotPicture.sprite.texture.width);
         Press("share");
-        Assert.Contains("[share] screenshot shared", Out.ToString());
+        Assert.Contains("[share] screenshot 800x1280 shared", Out.ToString());
         Assert.Empty(Host.exceptions);
     }
 

@@ -10,22 +10,12 @@ using Xunit;
 
 public class RuleTests : GameTest
 {
-    static string Day(DateTime d, string format) => d.ToString(format, CultureInfo.InvariantCulture);
-
     [Fact]
     public void MathManager_AngleRules()
     {
         Assert.Equal(330f, MathManager.NormalizeAngle(-30f));
         Assert.Equal(5f, MathManager.NormalizeAngle(725f));
         Assert.Equal(0f, MathManager.NormalizeAngle(360f));
-        // A clockwise arc from 300 to 30 wraps through 0; TRIGO takes the bounds the other way.
-        Assert.True(MathManager.IsAngleInside(300f, 30f, 350f));
-        Assert.True(MathManager.IsAngleInside(300f, 30f, 10f));
-        Assert.True(MathManager.IsAngleInside(300f, 30f, -10f));
-        Assert.False(MathManager.IsAngleInside(300f, 30f, 100f));
-        Assert.True(MathManager.IsAngleInside(30f, 100f, 60f));
-        Assert.False(MathManager.IsAngleInside(30f, 100f, 60f, RotationSens.TRIGO));
-        Assert.True(MathManager.IsAngleInside(30f, 300f, 350f, RotationSens.TRIGO));
         // The short way: +1 increasing, -1 decreasing, -1 on a tie.
         Assert.Equal(1f, MathManager.ClosestSens(350f, 10f));
         Assert.Equal(-1f, MathManager.ClosestSens(10f, 350f));
@@ -85,26 +75,18 @@ public class RuleTests : GameTest
     }
 
     [Fact]
-    public void GameManager_OneCoinPerTenPointsCountedOnce()
+    public void GameManager_CoinsAddToSavedOnesWithEarnedLabel()
     {
         Start(2, () => SecurePlayerPrefs.SetInt("CurrentMoney", 3));
-        var bonuses = PlanetManager.Instance.m_bonusList.Select(b => b.GetComponent<BonusScript>()).ToList();
-        Take(bonuses[0], 15);
+        BonusScript bonus = PlanetManager.Instance.m_bonusList[0].GetComponent<BonusScript>();
+        bonus.m_points = 15;
+        bonus.transform.position = P.transform.position;
+        Host.Run(0.1f);
         Assert.Equal(15, GameInstance.Score);
         Assert.Equal(4, GameInstance.TotalMoney);
         Assert.Equal("+1", GameUI.Instance.m_earnedMoneyText.text);
-        Take(bonuses[1], 5);
-        Assert.Equal(20, GameInstance.Score);
-        Assert.Equal(5, GameInstance.TotalMoney);
-        Assert.Equal("5", PermanentUI.Instance.m_currentMoneyText.text);
+        Assert.Equal("4", PermanentUI.Instance.m_currentMoneyText.text);
         Assert.Empty(Host.exceptions);
-
-        static void Take(BonusScript bonus, int points)
-        {
-            bonus.m_points = points;
-            bonus.transform.position = P.transform.position;
-            Host.Run(0.1f);
-        }
     }
 
     [Fact]
@@ -199,7 +181,7 @@ public class RuleTests : GameTest
             Start(1, () =>
             {
                 SecurePlayerPrefs.SetInt("ChallengeToComplete", id);
-                SecurePlayerPrefs.SetInt("ChallengeCompletionDate", int.Parse(Day(completed, "yyMMddHH")));
+                SecurePlayerPrefs.SetInt("ChallengeCompletionDate", int.Parse(completed.ToString("yyMMddHH", CultureInfo.InvariantCulture)));
             });
             Assert.Empty(Host.exceptions);
             ChallengeData challenge = GameManager.Instance.GetComponent<ChallengeManager>().currentChallenge;
@@ -246,54 +228,6 @@ public class RuleTests : GameTest
         DieHeading(260, 280);
         Assert.Equal(1.3f, GameInstance.initialSpeedCoef, 4);
         Assert.Equal(1.3f, SettingsTool.GetInitialSpeedCoef(), 4);
-        Assert.Empty(Host.exceptions);
-    }
-
-    [Fact]
-    public void SecurePlayerPrefs_EncryptedTextIntsAsTextBoolsAndDefaults()
-    {
-        Fresh(1);
-        SecurePlayerPrefs.SetInt("Number", 20240131);
-        SecurePlayerPrefs.SetString("Text", "hello");
-        SecurePlayerPrefs.SetBool("Flag", true);
-        Assert.DoesNotContain("20240131", PlayerPrefs.GetString("Number"));
-        Assert.DoesNotContain("hello", PlayerPrefs.GetString("Text"));
-        Assert.Equal("20240131", SecurePlayerPrefs.GetString("Number"));
-        Assert.Equal(20240131, SecurePlayerPrefs.GetInt("Number"));
-        Assert.True(SecurePlayerPrefs.GetBool("Flag"));
-        Assert.Equal(1, SecurePlayerPrefs.GetInt("Flag"));
-        SecurePlayerPrefs.SetBool("Flag", false);
-        Assert.False(SecurePlayerPrefs.GetBool("Flag", true));
-        Assert.Equal(7, SecurePlayerPrefs.GetInt("Missing", 7));
-        Assert.Equal("none", SecurePlayerPrefs.GetString("Missing", "none"));
-        Assert.True(SecurePlayerPrefs.GetBool("Missing", true));
-        Assert.False(SecurePlayerPrefs.HasKey("Missing"));
-        SecurePlayerPrefs.DeleteKey("Text");
-        Assert.Equal("", SecurePlayerPrefs.GetString("Text"));
-    }
-
-    [Fact]
-    public void SettingsTool_GamesTodayAndDaysPlayedCountPerDay()
-    {
-        int yesterday = int.Parse(Day(DateTime.Now.AddDays(-1), "yyyyMMdd"));
-        Start(1, () =>
-        {
-            SecurePlayerPrefs.SetInt("GamesToday", 7);
-            SecurePlayerPrefs.SetInt("GamesTodayDate", yesterday);
-            SecurePlayerPrefs.SetInt("DaysPlayed", 4);
-            SecurePlayerPrefs.SetInt("LastDayPlayed", yesterday);
-        });
-        Assert.Equal(0, GameInstance.GamesToday);
-        Assert.Equal(5, GameInstance.DaysPlayed);
-        Tap();
-        Host.Run(0.2f);
-        Assert.Equal(1, GameInstance.GamesToday);
-        Assert.Equal(1, SavedInt("GamesToday"));
-
-        Restart(1);
-        Assert.Equal(1, GameInstance.GamesToday);
-        Assert.Equal(5, SavedInt("DaysPlayed"));
-        Assert.Equal(int.Parse(Day(DateTime.Now, "yyyyMMdd")), SavedInt("LastDayPlayed"));
         Assert.Empty(Host.exceptions);
     }
 

@@ -25,7 +25,6 @@ namespace UnityEngine
     public class Material : Object
     {
         readonly Dictionary<string, Color> m_colors = new Dictionary<string, Color>();
-        readonly Dictionary<string, float> m_floats = new Dictionary<string, float>();
 
         public Color color { get => GetColor("_Color"); set => SetColor("_Color", value); }
 
@@ -33,7 +32,7 @@ namespace UnityEngine
 
         public Color GetColor(string property) => m_colors.TryGetValue(property, out Color c) ? c : default;
 
-        public void SetFloat(string property, float value) => m_floats[property] = value;
+        public void SetFloat(string property, float value) { }
     }
 
     /// <summary>
@@ -43,7 +42,7 @@ namespace UnityEngine
     {
         Material m_material;
 
-        public Material material { get => m_material ??= new Material(); set => m_material = value; }
+        public Material material => m_material ??= new Material();
     }
 
     public class SpriteRenderer : Renderer
@@ -115,8 +114,6 @@ namespace UnityEngine
 
     public class Sprite : Object
     {
-        public Texture2D texture { get; private set; }
-
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite { texture = texture };
+        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) => new Sprite();
     }
 }

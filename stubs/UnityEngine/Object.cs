@@ -10,7 +10,7 @@ namespace UnityEngine
     {
         internal bool destroyed;
 
-        public virtual string name { get; set; }
+        public string name { get; set; }
 
         static bool IsNull(Object o) => ReferenceEquals(o, null) || o.destroyed;
 
@@ -122,8 +122,6 @@ namespace UnityEngine
 
         public Transform transform => gameObject.transform;
 
-        public override string name { get => gameObject.name; set => gameObject.name = value; }
-
         public T GetComponent<T>() => gameObject.GetComponent<T>();
     }
 
@@ -149,7 +147,6 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field)]
     public sealed class HeaderAttribute : Attribute
     {
-        public readonly string header;
-        public HeaderAttribute(string header) { this.header = header; }
+        public HeaderAttribute(string header) { }
     }
 }

@@ -115,8 +115,6 @@ namespace UnityEngine
 
         public static void Save()
         {
-            string dir = Path.GetDirectoryName(Path.GetFullPath(path));
-            Directory.CreateDirectory(dir);
             File.WriteAllText(path, JsonSerializer.Serialize(Data));
         }
 

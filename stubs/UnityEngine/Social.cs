@@ -6,7 +6,6 @@ namespace UnityEngine.SocialPlatforms
 {
     public interface ILocalUser
     {
-        bool authenticated { get; }
         void Authenticate(Action<bool> callback);
     }
 }
@@ -39,8 +38,6 @@ namespace UnityEngine
 
         sealed class LocalUser : ILocalUser
         {
-            public bool authenticated => false;
-
             public void Authenticate(Action<bool> callback)
             {
                 Debug.Log("[social] sign-in asked: not signed in");

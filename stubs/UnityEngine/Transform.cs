@@ -123,11 +123,11 @@ namespace UnityEngine
 
     public struct Rect
     {
-        public float x, y, width, height;
+        public float width, height;
 
         public Rect(float x, float y, float width, float height)
         {
-            this.x = x; this.y = y; this.width = width; this.height = height;
+            this.width = width; this.height = height;
         }
     }
 
@@ -180,9 +180,9 @@ namespace UnityEngine
         public static Vector3 Scale(Vector3 a, Vector3 b) => new Vector3(a.x * b.x, a.y * b.y, a.z * b.z);
 
         /// <summary>
-        /// Component by component; a zero scale gives 0.
+        /// Component by component.
         /// </summary>
-        public static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(b.x == 0 ? 0 : a.x / b.x, b.y == 0 ? 0 : a.y / b.y, b.z == 0 ? 0 : a.z / b.z);
+        public static Vector3 Divide(Vector3 a, Vector3 b) => new Vector3(a.x / b.x, a.y / b.y, a.z / b.z);
 
         public Mat3 Transposed
         {
