@@ -153,7 +153,7 @@ public class ChallengeManager : MonoBehaviour
 
         yield return new WaitForSeconds(3f);
 
-        ShowDailyChallengeOnUI();
+        ShowCurrentDailyChallenge();
     }
 
     public void SaveSuccessfulChallengeDetails()

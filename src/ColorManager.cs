@@ -171,8 +171,8 @@ public class ColorManager : MonoBehaviour {
             float index = m_currentIndex + distPlan * m_distanceCoeff;
             ColorPlanetModel(_planet);
                 _planet.GetComponent<PlanetScript>().DrawAllOrbits(index);
+            _planet.SetActive(true);
         }
-        _planet.SetActive(true);
     }
 
     /// <summary>

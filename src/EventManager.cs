@@ -143,10 +143,6 @@ public class EventManager : MonoBehaviour {
         PermanentUI.Instance.OnGameStarted();
         SelectionScript.Instance.OnGameStarted();
 
-        //Called everytime game starts
-        SettingsTool.UpdateGamesToday();
-        SettingsTool.UpdateTotalGamesPlayed();
-
         GameInstance.BestComboInSession = 0;
         GameInstance.planets = 0;
         // GamesInSession drives ad timing: interstitials when it is divisible by 3, cross-promo

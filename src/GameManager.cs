@@ -131,9 +131,10 @@ public class GameManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Returns a*sin(b*x degrees) + c + d*x, where x is the planet index past the initial set,
-    /// clamped to [m_speedCoeffMin, m_speedCoeffMax]. PlanetManager uses the first parameter set.
-    /// Example with set 1 at x=18: 0.05*sin(90°) + 1 + 0.18 = 1.23.
+    /// Returns a*sin(b*x degrees) + c + d*x, where x is the planet index past the initial set.
+    /// PlanetManager uses the second parameter set, clamped to [m_zOffsetMin, m_zOffsetMax]; the
+    /// first set is clamped to [m_speedCoeffMin, m_speedCoeffMax].
+    /// Example with set 2 and c2 = 1 at x=18: 0.15*sin(90°) + 1 + 0.54 = 1.69.
     /// </summary>
     private float BaseCalculator(CalculatorUser user)
     {
@@ -142,13 +143,17 @@ public class GameManager : MonoBehaviour
         float b = m_b1;
         float c = m_c1;
         float d = m_d1;
+        float min = m_speedCoeffMin;
+        float max = m_speedCoeffMax;
 
-        if (user == CalculatorUser.PlayerManager)
+        if (user == CalculatorUser.PlanetManager)
         {
             a = m_a2;
             b = m_b2;
             c = m_c2;
             d = m_d2;
+            min = m_zOffsetMin;
+            max = m_zOffsetMax;
         }
 
         int index = GetCurrentPlanetIndex();
@@ -156,9 +161,7 @@ public class GameManager : MonoBehaviour
         float x = index;
 
         float result = a * Mathf.Sin(b * x * Mathf.Deg2Rad) + c + d * x;
-        // The clamp uses the speed bounds for both callers, so z offsets are also limited to [1,
-        // 2] with default values.
-        result = Mathf.Clamp(result, m_speedCoeffMin, m_speedCoeffMax);
+        result = Mathf.Clamp(result, min, max);
         return result;
     }
 

@@ -222,8 +222,8 @@ public class GameUIManager : MonoBehaviour {
                 }
                 else
                 {
-                    scoreManquantChallenge = currentChallenge.condition - GameInstance.TotalScoreThisSession;
-                    pourcentAtteintChallenge = (GameInstance.TotalScoreThisSession * 100) / currentChallenge.condition;
+                    scoreManquantChallenge = currentChallenge.condition - GameInstance.BestComboInSession;
+                    pourcentAtteintChallenge = (GameInstance.BestComboInSession * 100) / currentChallenge.condition;
                 }
             }
             else if (currentChallenge.challengeType == ChallengeType.PlanetsInAGame)
@@ -234,8 +234,8 @@ public class GameUIManager : MonoBehaviour {
                 }
                 else
                 {
-                    scoreManquantChallenge = currentChallenge.condition - GameInstance.TotalScoreThisSession;
-                    pourcentAtteintChallenge = (GameInstance.TotalScoreThisSession * 100) / currentChallenge.condition;
+                    scoreManquantChallenge = currentChallenge.condition - GameInstance.planets;
+                    pourcentAtteintChallenge = (GameInstance.planets * 100) / currentChallenge.condition;
                 }
             }
         }

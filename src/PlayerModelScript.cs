@@ -72,13 +72,13 @@ public class PlayerModelScript : MonoBehaviour {
 		float startTime = Time.time;
         float percentage = 0;
 
-        if (m_trails[0] != null)
+        if (m_trails.Count > 0 && m_trails[0] != null)
         {
 			float width1 = m_trails[0].GetComponent<TrailRenderer>().startWidth;
 			float width2 = 0;
 
 
-            while (Time.time < startTime + _duration)
+            while (percentage < 1f)
             {
 
 				percentage = (Time.time - startTime) / _duration;
@@ -88,7 +88,8 @@ public class PlayerModelScript : MonoBehaviour {
 
 				foreach (GameObject trail in m_trails)
 				{
-					trail.GetComponent<TrailRenderer>().startWidth = width;
+                    if(trail != null)
+					    trail.GetComponent<TrailRenderer>().startWidth = width;
 				}
 
                 yield return null;

@@ -151,7 +151,7 @@ public class PlayerMoveScript : MonoBehaviour {
         }
 
         float x = m_spinRadius * Mathf.Cos(finalAngle * Mathf.Deg2Rad);
-        float y = m_currentPlanet.transform.position.y;
+        float y = 0f;
         float z = m_spinRadius * Mathf.Sin(finalAngle * Mathf.Deg2Rad);
 
         Vector3 pos = new Vector3(x, y, z);
@@ -276,7 +276,7 @@ public class PlayerMoveScript : MonoBehaviour {
         m_jumpDestination = new Vector3(-1, -1, -1);
 
 		if (m_currentPlanet == null || PlanetManager.Instance == null ||
-            PlanetManager.Instance.m_planets.Count < PlanetManager.Instance.m_planets.IndexOf(m_currentPlanet) + m_maxPlanetDest - 1)
+            PlanetManager.Instance.m_planets.Count < PlanetManager.Instance.m_planets.IndexOf(m_currentPlanet) + m_maxPlanetDest + 1)
         {
             Debug.Log("Les conditions ne sont pas réunies pour faire un ComputeFinishPoint");
 

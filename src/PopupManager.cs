@@ -49,7 +49,7 @@ public class PopupManager : MonoBehaviour
             }
             catch (Exception e)
             {
-                Debug.Log("exception in popup time parsing :" + LastTimeAPopupShown + "\\n" + e.Message);
+                Debug.Log("exception in popup time parsing :" + LastTimeAPopupShown + "\n" + e.Message);
             }
         }
     }

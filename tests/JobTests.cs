@@ -181,6 +181,8 @@ public class JobTests : GameTest
         Assert.Contains("[social] report " + score + " to leaderboard_best_score", Out.ToString());
         Assert.Contains("[social] report " + combo + " to leaderboard_best_combo", Out.ToString());
         Assert.Single(popups, p => p.activeSelf);
+        Assert.Equal(31, SavedInt("TotalGamesPlayed"));
+        Assert.Equal(1, SavedInt("GamesToday"));
 
         // Game 2, slower: off the side.
         Tap();
@@ -301,6 +303,24 @@ public class JobTests : GameTest
         Assert.Equal(2, challenges.currentChallenge.id);
         Host.Run(3.1f);
         Assert.Equal("COMBO", challenges.ChallengeTitle.text);
+        Assert.Empty(Host.exceptions);
+
+        // The last one, a session of 200 points: done, and none follows.
+        Start(1, () => SecurePlayerPrefs.SetInt("ChallengeToComplete", 3));
+        challenges = GameManager.Instance.GetComponent<ChallengeManager>();
+        for (int game = 1; game <= 2; game++)
+        {
+            DieHeading(260, 280);
+            Tap();
+            Host.Run(0.5f);
+        }
+        Assert.Equal("MARATHON", challenges.ChallengeTitle.text);
+        Press("challenge-close");
+        GameInstance.TotalScoreThisSession = 200;
+        DieHeading(260, 280);
+        Host.Run(3.1f);
+        Assert.Null(challenges.currentChallenge);
+        Assert.Equal(4, SavedInt("ChallengeToComplete"));
         Assert.Empty(Host.exceptions);
     }
 

@@ -141,11 +141,11 @@ public class RuleTests : GameTest
     /// </summary>
     bool PopupAtFirstGameOver(int sessions, int games, string record)
     {
-        // EventManager counts this session, the game's start counts this game.
+        // EventManager counts this session; this game counts only after its popup check.
         Start(1, () =>
         {
             SecurePlayerPrefs.SetInt("TotalSessions", sessions - 1);
-            SecurePlayerPrefs.SetInt("TotalGamesPlayed", games - 1);
+            SecurePlayerPrefs.SetInt("TotalGamesPlayed", games);
             SecurePlayerPrefs.SetString("LastTimeAPopupShown", record);
         }, log: true);
         DieHeading(260, 280);
