@@ -429,25 +429,12 @@ public class PlayerMoveScript : MonoBehaviour {
 		{
 			GameObject planet = PlanetManager.Instance.m_planets[initIndex];
 
-			Vector3 pos1 = m_currentPlanet.transform.position;
-			Vector3 pos2 = m_transform.position;
-			Vector3 pos3 = planet.transform.position;
+			Vector3 pos1 = new Vector3();
+			Vector3 pos2 = new Vector3();
+			Vector3 pos3 = new Vector3();
+			Vector3 pos4 = new Vector3();
 
-			Vector3 pos4;
-
-			//on calcule le projeté du centre de la sphere i sur la droite du vecteur direction
-			float a1 = (pos1[2] - pos2[2]) / (pos1[0] - pos2[0]);
-			float a2 = -1f / a1;
-
-			float b1 = pos2[2] + (pos2[0] / a1);
-
-			float a3 = a1;
-			float b3 = pos3[2] - a3 * pos3[0];
-
-			float x = (b3 - b1) / (a2 - a3);
-			float z = (a3) * (b3 - b1) / (a2 - a3) + b3;
-
-			pos4 = new Vector3(x, 0, z);
+			ComputePoints(ref pos1, ref pos3, ref pos2, ref pos4, planet);
 
 
 		}
