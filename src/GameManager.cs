@@ -37,7 +37,7 @@ public class GameManager : MonoBehaviour
     public float SpeedLimit = 1.7f;
 
     // On a pu constater de faire varier la distance entre 2 planetes simultanement 
-    //pour donner l'impression, &#224; progression de jeu equivalente, d'augmenter la vitesse d'auto-deplacement du joueur
+    //pour donner l'impression, à progression de jeu equivalente, d'augmenter la vitesse d'auto-deplacement du joueur
     //selon des parametres differents.
     // cet effet n'est perceptible que si l'on compte le nombre de planete.
     public bool m_updateSpeedCoeff = true;
@@ -250,7 +250,7 @@ public class GameManager : MonoBehaviour
     public void OnGameOver()
     {
         m_state = GameState.GAME_OVER;
-        // Calcul de la dur&#233;e de la partie
+        // Calcul de la durée de la partie
         TimeSpan duration = DateTime.Now - startT;
         // Negative durations, for example after a clock change, are recorded as 0.
         GameInstance.duration = duration.TotalSeconds > 0 ? duration.TotalSeconds : 0;
@@ -301,7 +301,7 @@ public class GameManager : MonoBehaviour
     {
         GameInstance.Score += gain;
 
-        // Score affich&#233; &#224; l'&#233;cran
+        // Score affiché à l'écran
         if (PermanentUI.Instance != null)
             PermanentUI.Instance.OnScoreChanged(GameInstance.Score);
     }

@@ -17,7 +17,7 @@ public class PlanetManager : MonoBehaviour
     public int m_initialAmountOfPlanets = 5;
     public int m_planetNumber;
 
-    // Limites &#224; l'&#233;cran
+    // Limites à l'écran
     public float m_xMin = -5f;
     public float m_xMax = 5f;
 
@@ -117,7 +117,7 @@ public class PlanetManager : MonoBehaviour
         {
             bonus.GetComponent<BonusScript>().m_type = BonusType.ORBITAL;
 
-            // On commence directment par la derni&#232;re planete cr&#233;e
+            // On commence directment par la dernière planete crée
 
             bonusPos = _planet.transform.position;
 
@@ -127,7 +127,7 @@ public class PlanetManager : MonoBehaviour
 
             float r = _planet.GetComponent<PlanetScript>().m_orbitsData[randIndex].m_middleRadius;
 
-            // Ca vaut m&#234;me pour les planetes tournant dans le sens inverse !
+            // Ca vaut même pour les planetes tournant dans le sens inverse !
             bonusPos[0] += r;
 
             bonus.GetComponent<BonusScript>().m_points = m_orbitalBonusPoints;
@@ -200,7 +200,7 @@ public class PlanetManager : MonoBehaviour
 
         Vector3 pos = new Vector3(0, 0, 0);
 
-        // Si ce n'est pas la premi&#232;re plan&#232;te, elle a une position diff&#233;rente de la plan&#232;te d'apparition
+        // Si ce n'est pas la première planète, elle a une position différente de la planète d'apparition
         if (GetLastPlanet() != null)
         {
             Vector3 lastPlanetPos = GetLastPlanet().transform.position;
@@ -213,7 +213,7 @@ public class PlanetManager : MonoBehaviour
             float minPosZ = lastPlanetPos[2] + m_zOffsetMin + m_zOffset;
             float maxPosZ = lastPlanetPos[2] + m_zOffsetMax + m_zOffset;
 
-            // On limite par rapport &#224; la taille d'&#233;cran
+            // On limite par rapport à la taille d'écran
             float planetRadius = planet.GetComponent<PlanetScript>().GetBiggestRadius();
             // Keeps the whole planet inside the playable width. Both bounds are clamped, so near
             // an edge the random range shrinks and may collapse to one value.
@@ -238,14 +238,14 @@ public class PlanetManager : MonoBehaviour
             pos = new Vector3(x, y, z);
         }
 
-        // On renomme la plan&#232;te
+        // On renomme la planète
         planet.name = "Planet " + m_planetNumber;
         m_planetNumber++;
 
-        // On positionne la plan&#232;te
+        // On positionne la planète
         planet.transform.position = pos;
 
-        // On lui d&#233;finit un parent
+        // On lui définit un parent
         planet.transform.SetParent(transform);
 
         if (ColorManager.Instance != null)
@@ -253,7 +253,7 @@ public class PlanetManager : MonoBehaviour
             ColorManager.Instance.ColorPlanet(planet);
         }
 
-        // On l'ajoute &#224; la liste
+        // On l'ajoute à la liste
         m_planets.Add(planet);
 
         // Every new planet counts down the bonus timer; a bonus attaches to the planet that
@@ -323,7 +323,7 @@ public class PlanetManager : MonoBehaviour
 
     #endregion
 
-    #region &#201;v&#232;nements
+    #region Évènements
     public void OnRecreateWorld()
     {
         Reset();
@@ -331,7 +331,7 @@ public class PlanetManager : MonoBehaviour
 
     public void OnPlanetReached()
     {
-        // On regarde o&#249; elle se trouve
+        // On regarde où elle se trouve
         int planetIndex = m_planets.IndexOf(PlayerManager.Instance.GetComponent<PlayerMoveScript>().m_currentPlanet);
 
         // On doit detruire les 2 anciennes planetes
@@ -363,7 +363,7 @@ public class PlanetManager : MonoBehaviour
     /// </summary>
     public void OnRevive()
     {
-        // On detruit la premi&#232;re planete
+        // On detruit la première planete
         OnPlanetReached();
 
         int missinPlanets = m_initialAmountOfPlanets - m_planets.Count;

@@ -126,7 +126,7 @@ public class PlayerManager : MonoBehaviour {
         // Le joueur passe en mode SPINNING
         m_state = PlayerState.SPINNING;
 
-        // On le remet sur la plan&#232;te la plus proche
+        // On le remet sur la planète la plus proche
         GameObject closestPlanet = PlanetManager.Instance.GetClosestPlanet(transform.position[2]);
         Vector3 pos = closestPlanet.transform.position;
         pos.z -= closestPlanet.GetComponent<PlanetScript>().GetMidExternalRadius();
@@ -170,7 +170,7 @@ public class PlayerManager : MonoBehaviour {
 
         if (m_state == PlayerState.SPINNING)
         {
-            // On met &#224; jour les infos mouvement dans MoveScript
+            // On met à jour les infos mouvement dans MoveScript
             GetComponent<PlayerMoveScript>().OnClick();
 
             CreateTakeOffEffect();
@@ -248,12 +248,12 @@ public class PlayerManager : MonoBehaviour {
             if (EventManager.Instance != null)
                 EventManager.Instance.OnGameOver(_deathType);
 
-            // Suivant le type de mort, on doit pas forcement lancer l'anim puis dire &#224; Death de lancer l'&#233;cran
-            // de game over. Parfois l'anim est remplac&#233;e par l'&#233;cran de game over
+            // Suivant le type de mort, on doit pas forcement lancer l'anim puis dire à Death de lancer l'écran
+            // de game over. Parfois l'anim est remplacée par l'écran de game over
             if (_deathType == DeathType.CASE_4 || _deathType == DeathType.CASE_3 || _deathType == DeathType.CASE_5)
                 GetComponent<DeathScript>().OnDeathAnimFinished(_deathType);
 
-            // On stoppe le d&#233;placement du joueur suivant la bonne case
+            // On stoppe le déplacement du joueur suivant la bonne case
             if (_deathType == DeathType.CASE_4 || _deathType == DeathType.CASE_2 || _deathType == DeathType.CASE_5)
                 StartCoroutine(GetComponent<PlayerMoveScript>().ContinueMove());
         }
