@@ -72,9 +72,9 @@ public class BonusScript : MonoBehaviour {
         m_currentAngle %= 360;
 
         Vector3 newPos = m_planet.transform.position;
-        float x = radius * Mathf.Cos((float)(Mathf.Deg2Rad * m_currentAngle));
+        float x = radius * Mathf.Cos(Mathf.Deg2Rad * m_currentAngle);
         float y = 0;
-        float z = radius * Mathf.Sin((float)(Mathf.Deg2Rad * m_currentAngle));
+        float z = radius * Mathf.Sin(Mathf.Deg2Rad * m_currentAngle);
 
         newPos += new Vector3(x,y,z);
 

@@ -112,7 +112,7 @@ public class CameraManager : MonoBehaviour {
 		// Cast to float so the division keeps its fraction, e.g. 720 / 1280 = 0.5625 rather than
 		// 0.
 		m_currentScreenRatio 
-			= (float)Screen.width / (float)Screen.height;
+			= (float)Screen.width / Screen.height;
 	}
 
 

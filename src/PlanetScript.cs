@@ -377,7 +377,7 @@ public class PlanetScript : MonoBehaviour
         {
             Destroy(m_planetaryBonus);
         }
-        GameObject newObstacle = (GameObject)Instantiate(m_obstaclePrefab);
+        GameObject newObstacle = Instantiate(m_obstaclePrefab);
         newObstacle.transform.SetParent(transform);
         newObstacle.transform.position = currPos;
         m_obstacle = newObstacle;
@@ -403,7 +403,7 @@ public class PlanetScript : MonoBehaviour
 
     public void OnCreateBonusEffect()
     {
-        GameObject effectGenerator = (GameObject)Instantiate(m_effectGeneratorPrefab);
+        GameObject effectGenerator = Instantiate(m_effectGeneratorPrefab);
         effectGenerator.transform.position = transform.position;
         effectGenerator.GetComponent<PlanetaryBonusEffectGenerator>().GenerateEffects();
     }

@@ -29,9 +29,9 @@ public class TestRotation : MonoBehaviour {
         Vector3 newPos = m_centerRotation;
         m_currentAngle += m_sens * m_rotationSpeed * Time.deltaTime;
         // The angle is negated, e.g. radius 2 at angle 90 gives x = 0, z = -2.
-        float x = m_radius * Mathf.Cos((float)(Mathf.Deg2Rad * -m_currentAngle));
+        float x = m_radius * Mathf.Cos(Mathf.Deg2Rad * -m_currentAngle);
         float y = 0;
-        float z = m_radius * Mathf.Sin((float)(Mathf.Deg2Rad * -m_currentAngle));
+        float z = m_radius * Mathf.Sin(Mathf.Deg2Rad * -m_currentAngle);
 
         newPos[0] += x;
         newPos[1] += y;
