@@ -84,8 +84,7 @@ public class ColorManager : MonoBehaviour {
 		}
         // The index is scaled to a palette position and truncated. With 72 entries, 0.5 gives 36,
         // and the result is clamped into 0..size.
-        float temp = _index * size;
-        int hue = (int)temp; //0 72
+        int hue = (int)(_index * size); //0 72
         if (hue > size)
         {
             hue = size;
@@ -103,9 +102,7 @@ public class ColorManager : MonoBehaviour {
         // clamps it to 0.
         _index = _index % 1;
         int intIndex = ConvertIndex(_index);
-        Color myColor = new Color();
-		myColor =GetComponent<ColorPicker>().GetNextColor(intIndex,_familyIndex);
-        return(myColor);
+        return GetComponent<ColorPicker>().GetNextColor(intIndex,_familyIndex);
     }
 
     void IncrementIndex(float _distance = 1f)

@@ -55,8 +55,6 @@ public class GameManager : MonoBehaviour
 
     private float GetNewSpeed()
     {
-        float resultSpeed = 1;
-
         // Reads the shared initial speed each call and writes the planet count back to
         // GameInstance, so both values stay in sync with PlanetManager.
         currentStartingSpeed = GameInstance.initialSpeedCoef;
@@ -69,8 +67,7 @@ public class GameManager : MonoBehaviour
         // Starting speed clamped to [0.6, 1.2], then grows by difficultySlope per planet past the
         // initial set, capped at SpeedLimit. Example: start 1.0, 30 planets, slope 0.01 gives 1.3;
         // at 80 planets 1.8 is capped to 1.7.
-        resultSpeed = Mathf.Min(currentStartingSpeed + GameInstance.planets * difficultySlope, SpeedLimit);
-        return resultSpeed;
+        return Mathf.Min(currentStartingSpeed + GameInstance.planets * difficultySlope, SpeedLimit);
     }
 
     #region Unity methods
@@ -156,9 +153,7 @@ public class GameManager : MonoBehaviour
             max = m_zOffsetMax;
         }
 
-        int index = GetCurrentPlanetIndex();
-
-        float x = index;
+        float x = GetCurrentPlanetIndex();
 
         float result = a * Mathf.Sin(b * x * Mathf.Deg2Rad) + c + d * x;
         result = Mathf.Clamp(result, min, max);
@@ -173,8 +168,7 @@ public class GameManager : MonoBehaviour
     {
         if (PlanetManager.Instance != null)
         {
-            int x = PlanetManager.Instance.m_planetNumber - PlanetManager.Instance.m_initialAmountOfPlanets;
-            return x;
+            return PlanetManager.Instance.m_planetNumber - PlanetManager.Instance.m_initialAmountOfPlanets;
         }
 
         return 0;

@@ -68,8 +68,7 @@ public class GameUI : MonoBehaviour {
         while (Time.time < startTime + m_fadeDuration)
         {
             float percentage = (Time.time - startTime) / m_fadeDuration;
-            float alpha = percentage;
-            _icon.GetComponent<CanvasGroup>().alpha = alpha;
+            _icon.GetComponent<CanvasGroup>().alpha = percentage;
             
             yield return null;
         }
@@ -84,8 +83,7 @@ public class GameUI : MonoBehaviour {
         while (Time.time < startTime + m_fadeDuration)
         {
             float percentage = (Time.time - startTime) / m_fadeDuration;
-            float alpha = 1-percentage;
-            _icon.GetComponent<CanvasGroup>().alpha = alpha;
+            _icon.GetComponent<CanvasGroup>().alpha = 1-percentage;
             
             yield return null;
         }

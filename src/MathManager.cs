@@ -106,8 +106,7 @@ public class MathManager
         {
             diff2 = 360f + diff2;
         }
-        float diff = Mathf.Min(diff1, diff2);
-        return diff;
+        return Mathf.Min(diff1, diff2);
     }
 
     /// <summary>

@@ -18,11 +18,8 @@ public class UICamScript : MonoBehaviour {
 
     private void ResizeCanvas()
     {
-        float screenWidth = Screen.width;
-        float screenHeight = Screen.height;
-
-        UIFitter.SetWidth(ref m_canvas, screenWidth);
-        UIFitter.SetHeight(ref m_canvas, screenHeight);
+        UIFitter.SetWidth(ref m_canvas, Screen.width);
+        UIFitter.SetHeight(ref m_canvas, Screen.height);
     }
     private void ResizeCam()
     {

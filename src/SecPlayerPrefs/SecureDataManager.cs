@@ -33,9 +33,7 @@ namespace SecPlayerPrefs {
 
         private T Load() {
             if (SecurePlayerPrefs.HasKey(key)) {
-                String text = SecurePlayerPrefs.GetString(key);
-                T data = DeserializeObject(text);
-                return data;
+                return DeserializeObject(SecurePlayerPrefs.GetString(key));
             } else {
                 // A missing key gives a fresh default T; nothing is written until Save.
                 return new T();
@@ -54,20 +52,16 @@ namespace SecPlayerPrefs {
         }
 
         private String SerializeObject(T pObject) {
-            String XmlizedString = null;
             MemoryStream memoryStream = new MemoryStream();
             XmlSerializer xs = new XmlSerializer(typeof(T));
             XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);
             xs.Serialize(xmlTextWriter, pObject);
-            memoryStream = (MemoryStream) xmlTextWriter.BaseStream;
-            XmlizedString = UTF8ByteArrayToString(memoryStream.ToArray());
-            return XmlizedString;
+            return UTF8ByteArrayToString(memoryStream.ToArray());
         }
 
         private T DeserializeObject(String pXmlizedString) {
             XmlSerializer xs = new XmlSerializer(typeof(T));
             MemoryStream memoryStream = new MemoryStream(StringToUTF8ByteArray(pXmlizedString));
-            XmlTextWriter xmlTextWriter = new XmlTextWriter(memoryStream, Encoding.UTF8);
             // With DTDs prohibited and no resolver, stored text cannot pull in entities. Malformed
             // XML makes Deserialize throw, and Load lets that escape the constructor.
             XmlReaderSettings settings = new XmlReaderSettings { DtdProcessing = DtdProcessing.Prohibit, XmlResolver = null };
@@ -77,15 +71,11 @@ namespace SecPlayerPrefs {
         }
 
         private static String UTF8ByteArrayToString(Byte[] characters) {
-            UTF8Encoding encoding = new UTF8Encoding();
-            String constructedString = encoding.GetString(characters);
-            return constructedString;
+            return new UTF8Encoding().GetString(characters);
         }
 
         private static Byte[] StringToUTF8ByteArray(string pXmlString) {
-            UTF8Encoding encoding = new UTF8Encoding();
-            Byte[] byteArray = encoding.GetBytes(pXmlString);
-            return byteArray;
+            return new UTF8Encoding().GetBytes(pXmlString);
         }
     }
 }
