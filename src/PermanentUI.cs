@@ -54,7 +54,7 @@ public class PermanentUI : MonoBehaviour {
         
         while (Time.time < startTime + m_warningDuration)
         {
-            float val = ((Time.time - startTime) / m_warningDuration) * m_amountOfBlinks * 360 * (2 * Mathf.PI / 360);
+            float val = ((Time.time - startTime) / m_warningDuration) * m_amountOfBlinks * 360 * Mathf.Deg2Rad;
             // The phase is in radians and never exceeds m_amountOfBlinks·2π, so this modulo by 360
             // has no effect at the default values.
             val %= 360;
