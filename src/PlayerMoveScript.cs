@@ -468,8 +468,8 @@ public class PlayerMoveScript : MonoBehaviour {
 		Vector3 zPlanetPos = PlanetManager.Instance.m_planets[zIndex].transform.position;
 
 
-		float initPosX = base.transform.position[0];
-		float initPosZ = base.transform.position[2];
+		float initPosX = transform.position[0];
+		float initPosZ = transform.position[2];
 
 		float planetMiddlePosZ = (finalPlanetPos[2] + zPlanetPos[2]) / 2f;
 
@@ -511,25 +511,25 @@ public class PlayerMoveScript : MonoBehaviour {
 
 		m_jumpDestination = finalPos;
 
-		Vector3 diff = m_jumpDestination - base.transform.position;
+		Vector3 diff = m_jumpDestination - transform.position;
 
 		diff *= percentage;
 
-		m_jumpDestination = base.transform.position + diff;
+		m_jumpDestination = transform.position + diff;
 
         if (normal)
         {
 
-            float distance_ = Vector3.Distance(base.transform.position, base.GetComponent<PlayerMoveScript>().m_jumpDestination);
-            float speed_ = base.GetComponent<PlayerMoveScript>().m_moveSpeed * base.GetComponent<PlayerMoveScript>().m_speedCoeff;
+            float distance = Vector3.Distance(transform.position, m_jumpDestination);
+            float speed = m_moveSpeed * m_speedCoeff;
 
 
             // The trail starts shrinking halfway through the flight: 10 units at speed 5 takes 2
             // s, so shrinking runs from 1 s to 2 s.
-            float duration = distance_ / speed_;
+            float duration = distance / speed;
 
 
-            StartCoroutine(base.GetComponent<PlayerManager>().m_currModel.GetComponent<PlayerModelScript>().ReduceTrail(duration / 2f, duration / 2f));
+            StartCoroutine(GetComponent<PlayerManager>().m_currModel.GetComponent<PlayerModelScript>().ReduceTrail(duration / 2f, duration / 2f));
         }
  
         //death upwards
