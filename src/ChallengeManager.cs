@@ -206,8 +206,8 @@ public class ChallengeManager : MonoBehaviour
     {
         // The key is written with SetInt above but read here with GetString, defaulting to "0"
         // when absent.
-        string _date = SecurePlayerPrefs.GetString(key, 0.ToString());
+        string date = SecurePlayerPrefs.GetString(key, 0.ToString());
 
-        return Convert.ToInt32(_date);
+        return Convert.ToInt32(date);
     }
 }

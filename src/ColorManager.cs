@@ -196,10 +196,9 @@ public class ColorManager : MonoBehaviour {
     /// </summary>
     public Color32[] GetOrbitColors(float _index)
     {
-        Color32 m_lightColor = GetColor(_index + m_orbitLightColorOffset,m_orbitLightColorFamilyIndex);
-        Color32 m_darkColor = GetColor(_index + m_orbitDarkColorOffset,m_orbitDarkColorFamilyIndex);
-        Color32[] _color = {m_lightColor,m_darkColor};
-        return _color;
+        Color32 lightColor = GetColor(_index + m_orbitLightColorOffset,m_orbitLightColorFamilyIndex);
+        Color32 darkColor = GetColor(_index + m_orbitDarkColorOffset,m_orbitDarkColorFamilyIndex);
+        return new Color32[] {lightColor,darkColor};
     }
 
 

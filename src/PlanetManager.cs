@@ -366,8 +366,8 @@ public class PlanetManager : MonoBehaviour
         // On detruit la première planete
         OnPlanetReached();
 
-        int missinPlanets = m_initialAmountOfPlanets - m_planets.Count;
-        CreatePlanets(missinPlanets);
+        int missingPlanets = m_initialAmountOfPlanets - m_planets.Count;
+        CreatePlanets(missingPlanets);
 
         ResetDissolve();
     }

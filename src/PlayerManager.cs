@@ -184,11 +184,11 @@ public class PlayerManager : MonoBehaviour {
                 {
                     // On calcule la vitesse de decalage en fonction de la distance entre les 2 planetes
                     float distance = Vector3.Distance(transform.position, GetComponent<PlayerMoveScript>().m_jumpDestination);
-                    float vitesseChampignon = GetComponent<PlayerMoveScript>().m_moveSpeed * GetComponent<PlayerMoveScript>().m_speedCoeff;
+                    float vitesse = GetComponent<PlayerMoveScript>().m_moveSpeed * GetComponent<PlayerMoveScript>().m_speedCoeff;
                     // Jump animation duration equals flight time: distance over moveSpeed times
                     // speed coefficient. Example: 6 units at speed 4 and coefficient 1.5 gives 1
                     // second.
-                    float temps = distance / vitesseChampignon;
+                    float temps = distance / vitesse;
                     m_currModel.GetComponent<PlayerModelScript>().PlayJump(temps);
                 }
                 else
