@@ -35,14 +35,14 @@ public class EventManager : MonoBehaviour {
     }
 
     // Use this for initialization
-    System.Collections.IEnumerator Start()
+    IEnumerator Start()
     {
         // Find returns null until the services object exists, so adService and analytics stay null
         // until this wait ends.
         yield return new WaitWhile(() => GameObject.Find("SYRINIAServices") == null);
         adService = InstantiateUseAdServices();
         analytics = InstantiateUnityAnalytics();
-        SYRINIA.Tools.SettingsTool.UpdateTotalSessions();
+        SettingsTool.UpdateTotalSessions();
     }
 
     private void UpdateTotalSessions()
@@ -269,7 +269,7 @@ public class EventManager : MonoBehaviour {
         else
         {
             RewardWithCoins();
-            GameUIManager.Instance.OnShowMenu();;
+            GameUIManager.Instance.OnShowMenu();
         }
         GameInstance.reviveRequested = false;
     }
