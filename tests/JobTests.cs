@@ -1,4 +1,4 @@
-// One test per job of GAPS.md section 6, through the scene that the start builds: taps, waits
+// One test per job of the game, through the scene that the start builds: taps, waits
 // and the scene's buttons.
 using System;
 using System.Linq;
